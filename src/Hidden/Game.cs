@@ -1648,7 +1648,7 @@ public class Game : SceneBase {
 			paused = hold;
 			
 			for (int i = 0; i < competitors.childCount;i++) {
-				competitors.GetChild(i).GetComponent<Competitor>().HoldResume(hold, (float) i);
+				competitors.GetChild(i).GetComponent<Competitor>().HoldResume(hold, i);
 			}
 		}
 	}
@@ -1898,7 +1898,7 @@ public class Game : SceneBase {
 	}
 
 	protected override void ArrangeScreen() {
-		Transform maroot = gui;
+		Transform maroot = gui = guiCam.transform;
 
 		float ratio = Screen.width/(float) Screen.height;
 

@@ -1,0 +1,8 @@
+public enum GameModes {
+	NONE,
+	ARCADE,
+	TIME_ATTACK,
+	FREEKICK,
+	TARGET,
+	MULTIPLAYER
+}

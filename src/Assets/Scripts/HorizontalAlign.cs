@@ -1,0 +1,5 @@
+public enum HorizontalAlign {
+	NONE,
+	LEFT,
+	RIGHT
+}

@@ -1,0 +1,5 @@
+public enum VerticalAlign {
+	NONE,
+	TOP,
+	BOTTOM
+}
