@@ -36,18 +36,24 @@ public static class Program
                 Read(line);
                 nextLine = last + 0.5;
             }
-            Touch touch = frames.Count > 0 ? frames.Dequeue() : new Touch { phase = TouchPhase.Canceled };
-            bool back = touch.phase == TouchPhase.Stationary;
-            bool held = touch.phase == TouchPhase.Began || touch.phase == TouchPhase.Moved;
-            Host.SetInput(touch.position, held, back, held || touch.phase == TouchPhase.Ended ? new[] { touch } : new Touch[0]);
             double now = clock.Elapsed.TotalSeconds;
-            Host.Frame((float)(now - last));
+            Step((float)(now - last));
             last = now;
             Thread.Sleep(15);
         }
     }
 
-    static void Read(string line)
+    public static int pending => frames.Count;
+
+    public static void Step(float deltaTime)
+    {
+        Touch touch = frames.Count > 0 ? frames.Dequeue() : new Touch { phase = TouchPhase.Canceled };
+        bool held = touch.phase == TouchPhase.Began || touch.phase == TouchPhase.Moved;
+        Host.SetInput(touch.position, held, touch.phase == TouchPhase.Stationary, held || touch.phase == TouchPhase.Ended ? new[] { touch } : new Touch[0]);
+        Host.Frame(deltaTime);
+    }
+
+    public static void Read(string line)
     {
         string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
         if (words.Length == 0) return;
