@@ -309,7 +309,7 @@ public static class Levels
 
         Transform menuBack = Hidden(Make("MenuBack", gui, 0, 0, 0.85f)).transform;
         string[] items = { "Button", "Restore", "Profile", "Scores", "Back" };
-        string[] names = { "Resume", "Restore", "Help", "Scores", "Back" };
+        string[] names = { "Resume", "Restore", "Info", "Scores", "Back" };
         for (int i = 0; i < items.Length; i++) Button(names[i], menuBack, -0.24f + i * 0.12f, 0, -0.01f, 0.1f, 1, items[i]);
         Hidden(Quad("Help", gui, 0, 0.3f, 0.8f, 1, 0.8f).gameObject);
         Hidden(Button("Continue", gui, 0, -0.3f, 0.8f, 0.4f, 0.15f));

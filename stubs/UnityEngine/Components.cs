@@ -254,6 +254,7 @@ namespace UnityEngine
         }
 
         public void SetBool(string name, bool value) => bools[name] = value;
+        public bool GetBool(string name) => bools.TryGetValue(name, out bool value) && value;
         public void Update(float deltaTime) => stateStarted -= deltaTime;
         public void ForceStateNormalizedTime(float normalizedTime) => stateStarted = Time.time - normalizedTime;
 
