@@ -34,7 +34,7 @@ public static class Levels
     static GameObject Button(string name, Transform parent, float x, float y, float z, float width, float height, string tag = null)
     {
         GameObject go = Quad(name, parent, x, y, z, width, height).gameObject;
-        go.AddComponent<BoxCollider>();
+        go.AddComponent<BoxCollider>().size = new Vector3(1, 1, 0.01f);
         go.AddComponent<ClickAnimation>();
         go.layer = 8;
         go.tag = tag ?? name;
@@ -277,7 +277,7 @@ public static class Levels
         Transform shoot = Make("Shoot", gui, 0, 0, 1).transform;
         Make("Fireball", shoot, 0, 0, 0).AddComponent<ParticleEmitter>();
         GameObject football = Quad("Football", shoot, 0, 0, -0.01f, 0, 0).gameObject;
-        football.AddComponent<BoxCollider>();
+        football.AddComponent<BoxCollider>().size = new Vector3(1, 1, 0.01f);
         football.layer = 8;
         football.tag = "Shoot";
         Hidden(Quad("CountDown", gui, 0, 0, 0.9f, 0.3f, 0.3f).gameObject);

@@ -41,7 +41,8 @@ public abstract class Play : IDisposable
 
     protected static void Until(Func<bool> done)
     {
-        for (int i = 0; i < 1000 && !done(); i++)
+        var clock = System.Diagnostics.Stopwatch.StartNew();
+        while (!done() && clock.Elapsed.TotalSeconds < 40)
         {
             Frames(1);
             Thread.Sleep(5);

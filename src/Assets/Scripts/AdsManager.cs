@@ -183,7 +183,7 @@ public class AdsManager : MonoBehaviour
                         InitializeNetwork(GetNetworkType(networkName), pubId);
                     }
                 }
-                configLoaded = true;
+                configLoaded = adsActive;
             }
             catch (Exception ex)
             {
