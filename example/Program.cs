@@ -10,7 +10,7 @@ using UnityEngine;
 
 public static class Program
 {
-    static readonly Queue<Touch> frames = new Queue<Touch>();
+    static readonly Queue<(Touch touch, bool back)> frames = new Queue<(Touch, bool)>();
 
     public static void Main()
     {
@@ -47,9 +47,9 @@ public static class Program
 
     public static void Step(float deltaTime)
     {
-        Touch touch = frames.Count > 0 ? frames.Dequeue() : new Touch { phase = TouchPhase.Canceled };
+        var (touch, back) = frames.Count > 0 ? frames.Dequeue() : (new Touch { phase = TouchPhase.Canceled }, false);
         bool held = touch.phase == TouchPhase.Began || touch.phase == TouchPhase.Moved;
-        Host.SetInput(touch.position, held, touch.phase == TouchPhase.Stationary, held || touch.phase == TouchPhase.Ended ? new[] { touch } : new Touch[0]);
+        Host.SetInput(touch.position, held, back, held || touch.phase == TouchPhase.Ended ? new[] { touch } : new Touch[0]);
         Host.Frame(deltaTime);
     }
 
@@ -65,7 +65,7 @@ public static class Program
                 Show();
                 break;
             case "back":
-                frames.Enqueue(new Touch { phase = TouchPhase.Stationary });
+                frames.Enqueue((new Touch { phase = TouchPhase.Canceled }, true));
                 break;
             case "click":
                 Vector2 at = words.Length > 1 ? Place(words[1]) : middle;
@@ -87,10 +87,10 @@ public static class Program
 
     static void Drag(Vector2 from, Vector2 by, int steps)
     {
-        frames.Enqueue(new Touch { position = from, phase = TouchPhase.Began });
+        frames.Enqueue((new Touch { position = from, phase = TouchPhase.Began }, false));
         for (int i = 1; i <= steps; i++)
-            frames.Enqueue(new Touch { position = new Vector2(from.x + by.x * i / steps, from.y + by.y * i / steps), deltaPosition = new Vector2(by.x / steps, by.y / steps), deltaTime = 1 / 30f, phase = TouchPhase.Moved });
-        frames.Enqueue(new Touch { position = new Vector2(from.x + by.x, from.y + by.y), deltaTime = 1 / 30f, phase = TouchPhase.Ended });
+            frames.Enqueue((new Touch { position = new Vector2(from.x + by.x * i / steps, from.y + by.y * i / steps), deltaPosition = new Vector2(by.x / steps, by.y / steps), deltaTime = 1 / 30f, phase = TouchPhase.Moved }, false));
+        frames.Enqueue((new Touch { position = new Vector2(from.x + by.x, from.y + by.y), deltaTime = 1 / 30f, phase = TouchPhase.Ended }, false));
     }
 
     static Camera GuiCamera => Camera.allCameras[Camera.allCameras.Length - 1];

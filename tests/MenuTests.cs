@@ -52,16 +52,17 @@ public class MenuTests : Play
     }
 
     [Theory]
-    [InlineData("click Arcade", "back", "back")]
-    [InlineData("click Profile", "back", "")]
-    [InlineData("click Pro", "click BackButton", "")]
-    [InlineData("click Multiplayer", "click Guest", "back")]
-    public void EachLevelOpensFromMenuAndComesBack(string open, string then, string close)
+    [InlineData("click Arcade", "Game", "back;back")]
+    [InlineData("click Profile", "Profile", "back")]
+    [InlineData("click Pro", "Purchase", "click BackButton")]
+    [InlineData("click Multiplayer;click Guest", "Game", "back")]
+    public void EachLevelOpensFromMenuAndComesBack(string open, string level, string close)
     {
         Load("Menu");
-        Do(open);
-        Do(then);
-        if (close != "") Do(close);
+        foreach (string line in open.Split(';')) Do(line);
+        Until(() => Levels.current == level);
+        Frames(2);
+        foreach (string line in close.Split(';')) Do(line);
         Until(() => Levels.current == "Menu");
     }
 }

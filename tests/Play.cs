@@ -10,7 +10,7 @@ using Xunit;
 
 public abstract class Play : IDisposable
 {
-    protected static readonly Server.GameServer server = new Server.GameServer(Path.Combine(AppContext.BaseDirectory, "repo"), 40);
+    protected static readonly Server.GameServer server = new Server.GameServer(Path.Combine(AppContext.BaseDirectory, "repo"), 300);
     protected readonly StringWriter output = new StringWriter();
     protected readonly string data = Directory.CreateTempSubdirectory().FullName;
 

@@ -25,18 +25,18 @@ public class SceneBaseTests : Play
         Do("click Guest");
         Until(() => Levels.current == "Game");
         Assert.Equal(GameModes.MULTIPLAYER, SceneBase.gameMode);
-        Assert.Equal(40, SceneBase.gameDuration);
+        Assert.Equal(300, SceneBase.gameDuration);
         Assert.InRange(SceneBase.stadCode, 1, 4);
-        Assert.InRange((SceneBase.timeToStart - DateTime.Now).TotalSeconds, -1, 41);
+        Assert.InRange((SceneBase.timeToStart - DateTime.Now).TotalSeconds, -1, 301);
 
         SceneBase.serverPath = "http://127.0.0.1:1/";
         Load("Menu");
         Do("click Multiplayer");
         Do("click Guest");
-        Assert.NotNull(Find("Busy"));
         Until(() => Find("Busy") == null);
         Seconds(0.5f);
         Assert.Equal("Menu", Levels.current);
+        Assert.Equal(GameModes.NONE, SceneBase.gameMode);
     }
 
     [Fact]

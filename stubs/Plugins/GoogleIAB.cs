@@ -10,7 +10,6 @@ public class GooglePurchase
 
 public class GoogleSkuInfo
 {
-    public string productId;
     public string price;
 }
 
@@ -46,7 +45,7 @@ public static class GoogleIAB
     {
         Console.WriteLine("[GoogleIAB] inventory of " + string.Join(",", skus) + (paid ? ": purchased" : ": no purchases"));
         var purchases = paid ? skus.Select(s => new GooglePurchase { productId = s }).ToList() : new List<GooglePurchase>();
-        GoogleIABManager.Inventory(purchases, skus.Select(s => new GoogleSkuInfo { productId = s, price = "$1.99" }).ToList());
+        GoogleIABManager.Inventory(purchases, skus.Select(s => new GoogleSkuInfo { price = "$1.99" }).ToList());
     }
 
     public static void purchaseProduct(string sku)

@@ -148,12 +148,7 @@ namespace UnityEngine
         internal override (Vector3 min, Vector3 max) Bounds() => Box(size / 2);
     }
 
-    public class SphereCollider : Collider
-    {
-        public float radius = 0.5f;
-
-        internal override (Vector3 min, Vector3 max) Bounds() => Box(Vector3.one * radius);
-    }
+    public class SphereCollider : Collider { }
 
     public class Collision
     {

@@ -17,7 +17,7 @@ namespace UnityEngine
     }
 
     public enum KeyCode { Escape = 27 }
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Moved, Ended, Canceled }
 
     public struct Touch
     {
@@ -41,7 +41,7 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode key) => back;
     }
 
-    public enum ScreenOrientation { Portrait = 1, LandscapeLeft = 3, AutoRotation = 5 }
+    public enum ScreenOrientation { Portrait = 1, AutoRotation = 5 }
 
     public static class Screen
     {
