@@ -15,9 +15,10 @@ public class GameTests : Play
     static float Digit(string pane, int i) => Find(pane).transform.GetChild(i).GetComponent<Renderer>().material.mainTextureOffset.y;
     static int Score() => (int)Math.Round((0.9f - Digit("Distance", 1)) * 10) * 10 + (int)Math.Round((0.9f - Digit("Distance", 0)) * 10);
     static int Lives() => (int)Math.Round((0.9375f - Digit("Lives", 0)) * 16);
-    static Animator Player() => Find("Boy").GetComponent<Animator>();
-
     static void Contact(GameObject with, Transform other) => with.SendMessage("OnTriggerEnter", other.GetComponent<Collider>());
+
+    static void Foul() =>
+        Contact(Find("Boy").transform.Find("Hips").gameObject, Find("Competitors").transform.GetChild(0).GetChild(2).GetChild(0).GetChild(0).GetChild(0));
 
     static void ShotShows()
     {
@@ -50,8 +51,7 @@ public class GameTests : Play
         Assert.True(Player().GetBool("tackle"));
 
         int score = Score();
-        Transform foot = Find("Competitors").transform.GetChild(0).GetChild(2).GetChild(0).GetChild(0).GetChild(0);
-        Contact(Find("Boy").transform.Find("Hips").gameObject, foot);
+        Foul();
         Seconds(0.3f);
         Assert.Equal(2, Lives());
         Assert.InRange(Score(), score - 50, score - 48);
@@ -81,8 +81,7 @@ public class GameTests : Play
         Assert.Equal(0.9375f - 1 / 16f, Digit("Time", 2));
         Assert.Equal(0.9375f - 5 / 16f, Digit("Time", 1));
         Seconds(93);
-        Transform foot = Find("Competitors").transform.GetChild(0).GetChild(2).GetChild(0).GetChild(0).GetChild(0);
-        Contact(Find("Boy").transform.Find("Hips").gameObject, foot);
+        Foul();
         Frames(1);
         Assert.True(Player().GetBool("freekick"));
         int barraged = 0;

@@ -61,5 +61,7 @@ public abstract class Play : IDisposable
 
     protected static string Text(string name) => Find(name).GetComponent<TextMesh>().text;
 
+    protected static Animator Player() => Find("Boy").GetComponent<Animator>();
+
     protected static T Scene<T>() where T : SceneBase => GameObject.Find("Main Camera").GetComponent<T>();
 }

@@ -39,8 +39,6 @@ public class ServicesTests : Play
         Assert.Equal("2. Guest", names[1].Trim());
     }
 
-    static Animator Player() => Find("Boy").GetComponent<Animator>();
-
     [Fact]
     public void ProfileListsPacksDownloadsTheChosenOneAndTheNextGameWearsIt()
     {
