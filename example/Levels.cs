@@ -61,9 +61,14 @@ public static class Levels
         Camera gui = cam.AddComponent<Camera>();
         gui.orthographic = true;
         T scene = cam.AddComponent<T>();
-        scene.busy = Hidden(Quad("Busy", cam.transform, 0, 0, 0.5f, 0.2f, 0.2f).gameObject);
-        scene.busy.AddComponent<Indicator>();
+        Busy(scene, cam.transform);
         return scene;
+    }
+
+    static void Busy(SceneBase scene, Transform camera)
+    {
+        scene.busy = Hidden(Quad("Busy", camera, 0, 0, 0.5f, 0.2f, 0.2f).gameObject);
+        scene.busy.AddComponent<Indicator>();
     }
 
     static void Trophies(Transform parent)
@@ -229,8 +234,7 @@ public static class Levels
         game.guiCam = guiCam.AddComponent<Camera>();
         game.guiCam.orthographic = true;
         Transform gui = guiCam.transform;
-        game.busy = Hidden(Quad("Busy", gui, 0, 0, 0.5f, 0.2f, 0.2f).gameObject);
-        game.busy.AddComponent<Indicator>();
+        Busy(game, gui);
 
         game.shadow = Quad("Shadow", null, 0, 0.01f, 0).transform;
         game.pShadow = Quad("PlayerShadow", null, 0, 0.01f, 0).transform;
