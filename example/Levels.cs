@@ -90,7 +90,7 @@ public static class Levels
         Text("Name", null, 0, 0, 0.98f);
         Transform items = Make("MenuItems", null, 0, 0, 0.98f).transform;
         string[] buttons = { "Arcade", "TimeAttack", "Freekick", "Tournament", "Multiplayer", "Profile", "Pro" };
-        for (int i = 0; i < buttons.Length; i++) Button(buttons[i], items, -0.3f, 0.7f - i * 0.2f, 0, 0.5f, 0.15f);
+        for (int i = 0; i < buttons.Length; i++) Button(buttons[i], items, -0.3f, 0.7f - i * 0.2f, 0, 0.5f, 0.15f).AddComponent<ClickSlide>().toPos = 0.1f;
         Button("SoundFx", items, -0.1f, -0.85f, 0, 0.12f, 0.12f);
         Button("Restore", items, -0.3f, -0.85f, 0, 0.25f, 0.12f);
 
@@ -221,7 +221,9 @@ public static class Levels
         main.tag = "MainCamera";
         Game game = main.AddComponent<Game>();
         game.mainCam = main.AddComponent<Camera>();
-        Quad("Rain", main.transform, 0, 0, 1);
+        Flash flash = Quad("Lightning", Quad("Rain", main.transform, 0, 0, 1).transform, 0, 0, 0, 0, 0).gameObject.AddComponent<Flash>();
+        flash.flashRate = 5;
+        flash.flashRandom = 2;
         game.missed = main.AddComponent<AudioSource>();
         game.goal = main.AddComponent<AudioSource>();
         game.faul = main.AddComponent<AudioSource>();
@@ -242,7 +244,7 @@ public static class Levels
         game.ball = Make("Ball", null, 0, 0.11f, 0.5f, 0.22f, 0.22f).transform;
         game.ball.gameObject.AddComponent<SphereCollider>().enabled = false;
         game.ball.gameObject.AddComponent<TrailRenderer>();
-        Quad("Shield", game.ball, 0, 0, 0, 2, 2);
+        Quad("Shield", game.ball, 0, 0, 0, 2, 2).gameObject.AddComponent<Electricity>();
         Make("Fireball", game.ball, 0, 0, 0).AddComponent<ParticleEmitter>();
 
         game.player = Make("Player", null, 0, 0, 0).transform;

@@ -184,4 +184,30 @@ public class GameTests : Play
         Do("back");
         Assert.Equal("Menu", Levels.current);
     }
+
+    [Fact]
+    public void HeldMenuButtonSlidesAndBackTheShieldShimmersAndLightningFlashesWhenItRains()
+    {
+        Load("Menu");
+        Transform button = Find("Multiplayer").transform;
+        float x = button.localPosition.x;
+        Program.Read("flick Multiplayer 0 0");
+        Frames(5);
+        Assert.True(button.localPosition.x > x + 0.08f);
+        Frames(30);
+        Assert.Equal(x, button.localPosition.x, 3);
+
+        SceneBase.isRain = 1;
+        SceneBase.timeToStart = DateTime.Now.AddSeconds(60);
+        Start(GameModes.MULTIPLAYER);
+        Transform lightning = Find("Lightning").transform;
+        Material shield = Find("Shield").GetComponent<Renderer>().material;
+        Vector2 offset = shield.mainTextureOffset;
+        Assert.Equal(0, lightning.localScale.x);
+        Until(() => lightning.localScale.x > 0);
+        Vector3 at = lightning.localPosition;
+        Until(() => lightning.localScale.x == 0);
+        Assert.NotEqual(at, lightning.localPosition);
+        Assert.NotEqual(offset, shield.mainTextureOffset);
+    }
 }
