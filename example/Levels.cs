@@ -255,6 +255,9 @@ public static class Levels
         Keeper(game.stadium, 49);
         Make("Goal", game.stadium, 0, 1.2f, 50).AddComponent<BoxCollider>().size = new Vector3(7.3f, 2.4f, 0.5f);
         game.stadium.Find("Goal").gameObject.tag = "Goal";
+        Make("Ground", game.stadium, 0, -0.5f, 0).AddComponent<BoxCollider>().size = new Vector3(40, 1, 200);
+        Make("KeepCheck", game.stadium, 0, 1.2f, 49).AddComponent<BoxCollider>().size = new Vector3(7.3f, 2.4f, 1);
+        game.stadium.Find("KeepCheck").gameObject.tag = "KeepCheck";
         Make("Targets", game.stadium, 0, 0, 0);
         Hidden(Quad("GoalText", game.stadium, 0, 4, 50, 4, 1).gameObject);
         Quad("Tribunes", game.stadium, 0, 5, 60, 80, 10);

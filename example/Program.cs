@@ -71,13 +71,13 @@ public static class Program
                 Vector2 at = words.Length > 1 ? Place(words[1]) : middle;
                 Drag(at, new Vector2(0, 0), 0);
                 break;
-            case "swipe":
+            case "swipe" when words.Length > 1:
                 Vector2 way = words[1] == "up" ? new Vector2(0, reach) : words[1] == "down" ? new Vector2(0, -reach)
                     : words[1] == "left" ? new Vector2(-reach, 0) : new Vector2(reach, 0);
                 Drag(middle, way, 2);
                 break;
-            case "flick":
-                Drag(Place(words[1]), new Vector2(float.Parse(words[2]), float.Parse(words[3])), 4);
+            case "flick" when words.Length > 3 && float.TryParse(words[2], out float dx) && float.TryParse(words[3], out float dy):
+                Drag(Place(words[1]), new Vector2(dx, dy), 4);
                 break;
             default:
                 Console.WriteLine("unknown input: " + line);

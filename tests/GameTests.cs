@@ -106,6 +106,11 @@ public class GameTests : Play
         Assert.Equal(5, Lives());
         GameObject keeper = Find("Keeper");
         ShotShows();
+        Assert.False(keeper.GetComponent<Animator>().GetBool("catch"));
+        Find("Ball").transform.position = new Vector3(0, 3, Find("Goal").transform.position.z - 6);
+        Find("Ball").GetComponent<Rigidbody>().velocity = new Vector3(0, -8, 12);
+        Frames(1);
+        Assert.True(keeper.GetComponent<Animator>().GetBool("catch"));
         Seconds(6);
         Assert.Equal(4, Lives());
         Assert.True(keeper == null);

@@ -144,6 +144,7 @@ public class Profile : SceneBase
 			var www = new WWW(repoPath + "packages.xml");
 			yield return www;
 			HideBusy();
+			loading = false;
 			if (www.error == null) {
 				packs.parent.FindChild("Message").gameObject.SetActive(false);
 				var doc = new XmlDocument();

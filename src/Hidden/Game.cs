@@ -1168,7 +1168,7 @@ public class Game : SceneBase {
 					by = Vector3.zero;
 				}
 				if (dragStarted) {
-					acceleration = (Input.mousePosition - mousePos).x / scrSize.x / 20;
+					acceleration = (Input.mousePosition - mousePos).y / scrSize.y / 20;
 					mousePos = Input.mousePosition;
 					scoresSpawn.localPosition = new Vector3(0, Mathf.Clamp(scoresSpawn.localPosition.y + by.y / Screen.height * scrSize.y,0,pageMaxScroll),0);
 				}

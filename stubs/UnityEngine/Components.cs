@@ -159,7 +159,7 @@ namespace UnityEngine
 
     public struct RaycastHit
     {
-        public Vector3 point;
+        public Vector3 point, normal;
         public Collider collider;
     }
 
@@ -177,6 +177,7 @@ namespace UnityEngine
                 if (!c.enabled) continue;
                 var (min, max) = c.Bounds();
                 float near = float.MinValue, far = float.MaxValue;
+                Vector3 normal = Vector3.zero;
                 for (int a = 0; a < 3; a++)
                 {
                     float o = a == 0 ? ray.origin.x : a == 1 ? ray.origin.y : ray.origin.z;
@@ -188,13 +189,17 @@ namespace UnityEngine
                         continue;
                     }
                     float t1 = (lo - o) / d, t2 = (hi - o) / d;
-                    near = Math.Max(near, Math.Min(t1, t2));
+                    if (Math.Min(t1, t2) > near)
+                    {
+                        near = Math.Min(t1, t2);
+                        normal = new Vector3(a == 0 ? -Math.Sign(d) : 0, a == 1 ? -Math.Sign(d) : 0, a == 2 ? -Math.Sign(d) : 0);
+                    }
                     far = Math.Min(far, Math.Max(t1, t2));
                 }
                 if (near <= far && near >= 0 && near <= nearest)
                 {
                     nearest = near;
-                    hit = new RaycastHit { point = ray.origin + ray.direction * near, collider = c };
+                    hit = new RaycastHit { point = ray.origin + ray.direction * near, normal = normal, collider = c };
                 }
             }
             return hit.collider != null;

@@ -94,6 +94,7 @@ public class GPSManager : MonoBehaviour
                 achievements[achievementId] = true;
                 ((GooglePlayGames.PlayGamesPlatform)Social.Active).ReportProgress(achievementId, 100.0, (bool success) =>
                 {  
+                    achievements[achievementId] = success;
                     Debug.Log("Achievement Ok");
                 });  
             }  

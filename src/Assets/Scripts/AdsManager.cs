@@ -62,7 +62,6 @@ public class AdsManager : MonoBehaviour
         if (config.error == null)
         {
             string adConfigData = config.text;
-            PlayerPrefs.SetString("AdConfig", adConfigData);
             ParseConfig(adConfigData, false);
         }
         else if (PlayerPrefs.GetString("AdConfig", string.Empty) != string.Empty)
@@ -119,12 +118,12 @@ public class AdsManager : MonoBehaviour
                     attribute = xmlConfig.DocumentElement.Attributes.GetNamedItem("InterstitialDelay") as XmlAttribute;
                     if (attribute != null)
                     {
-                        interstitialDelay = float.Parse(attribute.Value);
+                        interstitialDelay = float.Parse(attribute.Value, System.Globalization.CultureInfo.InvariantCulture);
                     }
                     attribute = xmlConfig.DocumentElement.Attributes.GetNamedItem("InterstitialSpan") as XmlAttribute;
                     if (attribute != null)
                     {
-                        interstitialSpan = float.Parse(attribute.Value);
+                        interstitialSpan = float.Parse(attribute.Value, System.Globalization.CultureInfo.InvariantCulture);
                     }
 
                     for (int counter = 0; counter < xmlConfig.DocumentElement.ChildNodes.Count; counter++)
@@ -184,6 +183,10 @@ public class AdsManager : MonoBehaviour
                     }
                 }
                 configLoaded = adsActive;
+                if (!fromCache)
+                {
+                    PlayerPrefs.SetString("AdConfig", data);
+                }
             }
             catch (Exception ex)
             {
@@ -241,7 +244,7 @@ public class AdsManager : MonoBehaviour
             // create random percentage for network and then show interstitial
             float randomMark = UnityEngine.Random.Range(0.0f, 100.0f);
             float left = 0.0f;
-            for (int i = 0; i < adArray.Count; i++)
+            for (int i = 0; adArray != null && i < adArray.Count; i++)
             {
                 Hashtable networkData = (Hashtable)adArray[i];
                 float percentageSpan = (int)networkData["percentage"];

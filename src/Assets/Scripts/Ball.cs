@@ -82,7 +82,7 @@ public class Ball : MonoBehaviour
                             else
                             {
                                 rayOrigin = hit.point;
-                                rayDirection = Vector3.Reflect(rayDirection, hit.point) + Vector3.down * 2;
+                                rayDirection = Vector3.Reflect(rayDirection, hit.normal) + Vector3.down * 2;
                             }
                         }
                     }
