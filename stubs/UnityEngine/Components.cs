@@ -188,10 +188,10 @@ namespace UnityEngine
                         if (o < lo || o > hi) far = -1;
                         continue;
                     }
-                    float t1 = (lo - o) / d, t2 = (hi - o) / d;
-                    if (Math.Min(t1, t2) > near)
+                    float t1 = (lo - o) / d, t2 = (hi - o) / d, enter = Math.Min(t1, t2);
+                    if (enter > near)
                     {
-                        near = Math.Min(t1, t2);
+                        near = enter;
                         normal = new Vector3(a == 0 ? -Math.Sign(d) : 0, a == 1 ? -Math.Sign(d) : 0, a == 2 ? -Math.Sign(d) : 0);
                     }
                     far = Math.Min(far, Math.Max(t1, t2));
