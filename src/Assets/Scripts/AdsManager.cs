@@ -107,7 +107,7 @@ public class AdsManager : MonoBehaviour
                 for (int i = 0; i < xmlConfig.DocumentElement.Attributes.Count; i++ )
                 {
                     attribute = xmlConfig.DocumentElement.Attributes[i];
-                    this.adParams[attribute.Name] = attribute.Value.ToLower() == "true" ? true : false;
+                    this.adParams[attribute.Name] = attribute.Value.ToLower() == "true";
                     if (attribute.Name.ToLower() == "enabled" && attribute.Value.ToLower() == "false")
                     {
                         adsActive = false;
@@ -129,7 +129,7 @@ public class AdsManager : MonoBehaviour
                     for (int counter = 0; counter < xmlConfig.DocumentElement.ChildNodes.Count; counter++)
                     {
 
-                        XmlNode currentNetworkNode = xmlConfig.DocumentElement.ChildNodes[counter] as XmlNode;
+                        XmlNode currentNetworkNode = xmlConfig.DocumentElement.ChildNodes[counter];
                         string networkName = currentNetworkNode.Name;
                         if (networkName.StartsWith("_")) // defaults
                         {
@@ -139,19 +139,19 @@ public class AdsManager : MonoBehaviour
                         networkHash[GetNetworkType(networkName)] = true;
 
                         string pubId;
-                        pubId = currentNetworkNode.Attributes.GetNamedItem("Pubid").Value as string;
+                        pubId = currentNetworkNode.Attributes.GetNamedItem("Pubid").Value;
 
                         string sign = null;
                         attribute = currentNetworkNode.Attributes.GetNamedItem("Sign") as XmlAttribute;
                         if (attribute != null)
                         {
-                            sign = attribute.Value as string;
+                            sign = attribute.Value;
                         }
 
                         attribute = currentNetworkNode.Attributes.GetNamedItem("Currency") as XmlAttribute;
                         if (attribute != null)
                         {
-                            currencyHash[GetNetworkType(networkName)] = attribute.Value as string;
+                            currencyHash[GetNetworkType(networkName)] = attribute.Value;
                         }
 
                         int perSum = 0;

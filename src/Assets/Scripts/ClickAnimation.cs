@@ -18,7 +18,7 @@ public class ClickAnimation : MonoBehaviour
     public string command;
     
 	void Start () {
-		collidr = (BoxCollider) transform.GetComponent<BoxCollider>();
+		collidr = transform.GetComponent<BoxCollider>();
 		actualScale = transform.localScale;
 		if (collidr != null) {
 			colliderScale = collidr.size;

@@ -1388,7 +1388,7 @@ public class Game : SceneBase {
 						int sec = time.Seconds;
 						float oFM = 0.9f - (int) ((float)min % 10f) / 10f;
 						float oFS = 0.9f - (int) ((float)sec % 10f) / 10f;
-						float oFD = 0.9f - (int) ((float)(((int) sec/10)%10)) / 10f;
+						float oFD = 0.9f - (int) ((float)((sec/10)%10)) / 10f;
 						
 						remain[0].mainTextureOffset = new Vector2(0f, oFS);
 						remain[1].mainTextureOffset = new Vector2(0f, oFD);
@@ -1444,7 +1444,7 @@ public class Game : SceneBase {
 			int sec = Mathf.Max(0,running.Seconds);
 			float oFM = 0.9375f - (int) ((float) min % 10f) / 16f;
 			float oFS = 0.9375f - (int) ((float)sec % 10f) / 16f;
-			float oFD = 0.9375f - (int) ((float)(((int)sec/10) % 10f)) / 16f;
+			float oFD = 0.9375f - (int) ((float)((sec/10) % 10f)) / 16f;
 			
 			times[0].mainTextureOffset = new Vector2(0f, oFS);
 			times[1].mainTextureOffset = new Vector2(0f, oFD);
