@@ -61,8 +61,7 @@ public class AdsManager : MonoBehaviour
 
         if (config.error == null)
         {
-            string adConfigData = config.text;
-            ParseConfig(adConfigData, false);
+            ParseConfig(config.text, false);
         }
         else if (PlayerPrefs.GetString("AdConfig", string.Empty) != string.Empty)
         {
@@ -138,8 +137,7 @@ public class AdsManager : MonoBehaviour
                         // add in network list:
                         networkHash[GetNetworkType(networkName)] = true;
 
-                        string pubId;
-                        pubId = currentNetworkNode.Attributes.GetNamedItem("Pubid").Value;
+                        string pubId = currentNetworkNode.Attributes.GetNamedItem("Pubid").Value;
 
                         string sign = null;
                         attribute = currentNetworkNode.Attributes.GetNamedItem("Sign") as XmlAttribute;
